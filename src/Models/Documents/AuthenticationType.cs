@@ -1,0 +1,8 @@
+namespace HmiApplication.DataService.Models.Documents
+{
+    public enum AuthenticationType
+    {
+        Platform,
+        OS
+    }
+}
