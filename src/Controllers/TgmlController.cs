@@ -61,7 +61,7 @@ namespace HmiApplication.DataService.Controllers
             {
                 documentDescriptorCollection = await _genericClient
                     .InvokeAsync<ProjectDescriptor, DocumentDescriptorCollection>(
-                        PsoWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetListOfDocuments",
+                        GarnovexWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetListOfDocuments",
                         new ProjectDescriptor { Project = projectName });
             }
             catch (Exception exception)
@@ -94,7 +94,7 @@ namespace HmiApplication.DataService.Controllers
             {
                 documentDescriptorCollection = await _genericClient
                     .InvokeAsync<ProjectDescriptor, DocumentDescriptorCollection>(
-                        PsoWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetFilteredListOfDocuments",
+                        GarnovexWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetFilteredListOfDocuments",
                         new ProjectDescriptor()
                         {
                             Project = documentRequest.Project,
@@ -144,7 +144,7 @@ namespace HmiApplication.DataService.Controllers
             {
                 documentContent = await _genericClient
                     .InvokeAsync<DocumentContentRequest, DocumentContent>(
-                        PsoWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetDocumentContents",
+                        GarnovexWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetDocumentContents",
                         protoDocumentContentRequest);
             }
             catch (Exception exception)
@@ -164,7 +164,7 @@ namespace HmiApplication.DataService.Controllers
         {
             return await _genericClient
                 .InvokeAsync<EmptyMessage, ReportConnectionsResponse>(
-                    PsoWebServiceClientChannel.Instance.ClientChannel, "SystemInfo", "ReportConnections",
+                    GarnovexWebServiceClientChannel.Instance.ClientChannel, "SystemInfo", "ReportConnections",
                     new EmptyMessage());
         }
 
@@ -179,7 +179,7 @@ namespace HmiApplication.DataService.Controllers
             {
                 documentDescriptorCollection = await _genericClient
                     .InvokeAsync<ProjectDescriptor, DocumentDescriptorCollection>(
-                        PsoWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetListOfDocuments",
+                        GarnovexWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetListOfDocuments",
                         new ProjectDescriptor { Project = parentProject });
             }
             catch (Exception exception)
@@ -198,7 +198,7 @@ namespace HmiApplication.DataService.Controllers
                 string parentId = string.Empty;
                 string folderParentId = string.Empty;
                 //check if the Folders exists in relative path
-                string Filedirectory = Path.GetDirectoryName(document.RelativePath);
+                string Filedirectory = document.RelativePath.Substring(0, Math.Max(document.RelativePath.LastIndexOf('\\'), 0));
                 StringBuilder relativePath = new StringBuilder();
                 if (Filedirectory.Split('\\').Length != 0 && Filedirectory != "")
                 {
@@ -393,7 +393,7 @@ namespace HmiApplication.DataService.Controllers
             {
                 documentContent = await _genericClient
                     .InvokeAsync<DocumentContentRequest, DocumentContent>(
-                        PsoWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetDocumentContents",
+                        GarnovexWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetDocumentContents",
                         protoDocumentContentRequest);
             }
             catch (Exception exception)
@@ -834,7 +834,7 @@ namespace HmiApplication.DataService.Controllers
                 _webLogger.LogDebug(LoggingSource, "GetDocumentContents Start");
                 DocumentContent documentContent = await _genericClient
                   .InvokeAsync<DocumentContentRequest, DocumentContent>(
-                      PsoWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetDocumentContents",
+                      GarnovexWebServiceClientChannel.Instance.ClientChannel, "DocumentService", "GetDocumentContents",
                       protoDocumentContentRequest);
                 _webLogger.LogDebug(LoggingSource, "GetDocumentContents ends");
 

@@ -30,7 +30,7 @@ namespace HmiApplication.DataService.Mappings
         /// <summary>
         /// Sets log.
         /// </summary>
-        public static IWebLogger _webLogger;
+        public static IWebLogger _webLogger = new Logger(LoggingSource).Instance;
 
         /// <summary>
         /// The LoggingSource.
@@ -604,8 +604,6 @@ namespace HmiApplication.DataService.Mappings
         /// <returns>The child binds table.</returns>
         internal static Dictionary<string, string> GetChildTGMLBinds(string tgmlContent)
         {
-            // Uses the static logger, so a DocumentHelper must have been constructed first or this
-            // throws.
             _webLogger.LogDebug(LoggingSource, "GetChildTGMLBinds starts");
 
             string keyline = null, valueline = null;

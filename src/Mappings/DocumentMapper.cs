@@ -1,5 +1,4 @@
 using Google.Protobuf.WellKnownTypes;
-using HmiApplication.DataService.Helper;
 using HmiApplication.DataService.Helpers;
 using HmiApplication.DataService.Models.Documents;
 using System;
@@ -49,7 +48,7 @@ namespace HmiApplication.DataService.Mappings
             }
 
             // Set the call status
-            target.CallStatus = source.Status;
+            target.CallStatus = (TgmlStatus)source.Status;
 
             // Return the target
             return target;

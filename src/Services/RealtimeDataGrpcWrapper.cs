@@ -41,7 +41,7 @@ namespace HmiApplication.DataService.Services
         {
             // The service and method names must match the names registered on the server exactly,
             // or the call fails at run time.
-            return await _genericClient.InvokeAsync<DataPointReq, DataPointRes>(PsoWebServiceClientChannel.Instance.ClientChannel,
+            return await _genericClient.InvokeAsync<DataPointReq, DataPointRes>(GarnovexWebServiceClientChannel.Instance.ClientChannel,
                 "RealtimeDataService", "ReadDataPoints", request).ConfigureAwait(false);
         }
 
@@ -50,7 +50,7 @@ namespace HmiApplication.DataService.Services
         /// </summary>
         public async Task<ControlResponses> WriteDataPoints(ControlReq request)
         {
-            return await _genericClient.InvokeAsync<ControlReq, ControlResponses>(PsoWebServiceClientChannel.Instance.ClientChannel,
+            return await _genericClient.InvokeAsync<ControlReq, ControlResponses>(GarnovexWebServiceClientChannel.Instance.ClientChannel,
                 "ControlsService", "WriteDataPoints", request).ConfigureAwait(false);
         }
     }

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="HmiApplication.DataService.MvcApplication" Language="C#" %>

@@ -1,0 +1,79 @@
+// Part of the platform stand-in (see Program.cs): the PME and EBO single-use token servers.
+namespace PlatformStandIn
+{
+    using System;
+    using System.IO;
+    using System.Net;
+    using System.Text;
+    using System.Threading.Tasks;
+    using System.Web;
+    using Framework.Web.Utilities;
+
+    /// <summary>
+    /// Gives a new token for the credentials of a user of the users file, and the empty GUID otherwise.
+    /// </summary>
+    public static class TokenServer
+    {
+        /// <summary>
+        /// Starts answering on 127.0.0.1.
+        /// </summary>
+        /// <param name="port">The HTTP port.</param>
+        public static void Start(int port)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    Answer(listener.GetContext());
+                }
+            });
+        }
+
+        private static void Answer(HttpListenerContext context)
+        {
+            var path = context.Request.Url.AbsolutePath;
+            string token = null;
+            if (path.Equals("/SystemDataService/Security/GetSingleUseToken", StringComparison.OrdinalIgnoreCase))
+            {
+                // PME: the credentials come as form fields.
+                var form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
+                token = Token(form["userName"], form["password"]);
+            }
+            else if (path.Equals("/SingleUseToken/CreateToken", StringComparison.OrdinalIgnoreCase))
+            {
+                // EBO: the credentials come by a Basic challenge.
+                var authorization = context.Request.Headers["Authorization"];
+                if (authorization == null || !authorization.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
+                {
+                    context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"EBO\"");
+                    context.Response.StatusCode = 401;
+                    context.Response.Close();
+                    return;
+                }
+
+                var credentials = Encoding.UTF8.GetString(Convert.FromBase64String(authorization.Substring(6).Trim()));
+                var separator = credentials.IndexOf(':');
+                token = separator < 0 ? Guid.Empty.ToString("D") : Token(credentials.Substring(0, separator), credentials.Substring(separator + 1));
+            }
+
+            if (token == null)
+            {
+                context.Response.StatusCode = 404;
+                context.Response.Close();
+                return;
+            }
+
+            var body = Encoding.UTF8.GetBytes(token);
+            context.Response.ContentType = "text/plain";
+            context.Response.Close(body, false);
+        }
+
+        private static string Token(string userName, string password)
+        {
+            return (StubData.FindUser(userName, password) != null ? Guid.NewGuid() : Guid.Empty).ToString("D");
+        }
+    }
+}
