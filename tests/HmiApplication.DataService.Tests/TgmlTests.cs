@@ -18,5 +18,84 @@ namespace HmiApplication.DataService.Tests
 
             Assert.Equal(new[] { "A", "B" }, ((JObject)links).Properties().Select(link => link.Name).OrderBy(name => name));
         }
+
+        [Fact]
+        public void DocumentListHoldsTheProjectsDocuments()
+        {
+            var list = Json("POST", "api/tgml/document-list?projectName=Plant");
+
+            Assert.Equal(0, (int)list["CallStatus"]);
+            var document = list["Documents"].Single(item => (string)item["DisplayName"] == "PumpStation");
+            Assert.Equal("Plant", (string)document["Project"]);
+            Assert.Equal("Area1\\Pumps\\PumpStation.tgml", (string)document["RelativePath"]);
+            Assert.Equal(4, list["Documents"].Count());
+        }
+
+        [Fact]
+        public void FilteredDocumentListKeepsTheDevicesDocuments()
+        {
+            var list = Json("POST", "api/tgml/filtered-document-list", "{\"Project\":\"Plant\",\"DeviceName\":\"p101\"}");
+
+            Assert.Equal(new[] { "Pump_P101" }, list["Documents"].Select(item => (string)item["DisplayName"]));
+            Assert.Equal("", (string)Json("POST", "api/tgml/filtered-document-list", "{\"Project\":\"Plant\"}"));
+        }
+
+        [Fact]
+        public void DocumentContentComesFromTheParentProjectWhenTheProjectLacksIt()
+        {
+            var content = Json("POST", "api/tgml/document-content", "{\"Project\":\"Plant\",\"RelativePath\":\"Common\\\\Symbols\\\\PumpSymbol.tgml\",\"ParentProject\":\"Site\"}");
+
+            Assert.Contains("<Component Name=\"%Pump\"", (string)content["Contents"]);
+            Assert.Equal("", (string)Json("POST", "api/tgml/document-content", "{\"RelativePath\":\"Overview.tgml\"}"));
+        }
+
+        [Fact]
+        public void DocumentContentCacheAnswersTheContent()
+        {
+            var content = Json("GET", "api/tgml/document-content-cache?projectName=Plant&relativePath=Overview.tgml&parentProject=Site");
+
+            Assert.Contains("<Bind Name=\"Plant.Status\" />", (string)content["Contents"]);
+        }
+
+        [Fact]
+        public void ProjectNameReportsThePlatformsProjects()
+        {
+            var connections = Json("GET", "api/tgml/project-name");
+
+            Assert.Equal(new[] { "Plant", "Site" }, connections["Projects"].Select(project => (string)project));
+        }
+
+        [Fact]
+        public void DocumentTreeParentsFoldersAndDocumentsAtTwoLevels()
+        {
+            var tree = Json("GET", "api/tgml/document-gettgml?parentProject=Plant")["tgmlList"];
+            JToken Item(string relativePath) => tree.Single(item => (string)item["RelativePath"] == relativePath);
+
+            var area = Item("Area1\\");
+            var pumps = Item("Area1\\Pumps\\");
+            Assert.Equal(1, (int)area["FolderType"]);
+            Assert.Equal(JTokenType.Null, area["ParentId"].Type);
+            Assert.StartsWith("folder_", (string)pumps["ItemId"]);
+            Assert.Equal((string)area["ItemId"], (string)pumps["ParentId"]);
+            Assert.Equal(0, (int)Item("Area1\\Pumps\\PumpStation.tgml")["FolderType"]);
+            Assert.Equal((string)pumps["ItemId"], (string)Item("Area1\\Pumps\\PumpStation.tgml")["ParentId"]);
+            Assert.Equal(JTokenType.Null, Item("Overview.tgml")["ParentId"].Type);
+        }
+
+        [Fact]
+        public void DocumentContentListCacheReplacesExposesAndComponentNamesAndParsesTheResult()
+        {
+            var list = Json("GET", "api/tgml/document-content-list-cache?projectName=Plant&relativePath=Area1%5CPumps%5CPumpStation.tgml"
+                + "&customExpose=Zone%3DSouth&componentName=P777&parentProject=Site");
+
+            var content = (string)list["TgmlContent"];
+            Assert.Contains("<Text Content=\"Zone South\" />", content);
+            Assert.Contains("<Component Name=\"P777\" Id=\"c2\">", content);
+            Assert.Contains("<Use Name=\"P777\" SourceContent=\"#c1\" />", content);
+            Assert.DoesNotContain("%Motor", content);
+            Assert.Equal("P777.Speed", (string)list["TgmlBind"]["P777.Speed"]);
+            Assert.Equal("P777:Run.3.Area", (string)list["TgmlAlarm"]["P777:Run.3.Area"]);
+            Assert.NotNull(list["TgmlLink"]["Area1\\Pumps\\Pump_P101"]);
+        }
     }
 }
