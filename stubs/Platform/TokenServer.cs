@@ -3,6 +3,7 @@ namespace PlatformStandIn
 {
     using System;
     using System.IO;
+    using System.Linq;
     using System.Net;
     using System.Text;
     using System.Threading.Tasks;
@@ -71,9 +72,16 @@ namespace PlatformStandIn
             context.Response.Close(body, false);
         }
 
+        /// <summary>
+        /// The PME and EBO servers hold the domain accounts: a user of the users file with a fully qualified
+        /// name, signing in with it and its password.
+        /// </summary>
         private static string Token(string userName, string password)
         {
-            return (StubData.FindUser(userName, password) != null ? Guid.NewGuid() : Guid.Empty).ToString("D");
+            var known = StubData.Users().Any(user => !string.IsNullOrEmpty(user.FullyQualifiedName)
+                && string.Equals(user.FullyQualifiedName, userName, StringComparison.OrdinalIgnoreCase)
+                && user.Password == password);
+            return (known ? Guid.NewGuid() : Guid.Empty).ToString("D");
         }
     }
 }

@@ -47,16 +47,14 @@ namespace Framework.Web.Utilities
         }
 
         /// <summary>
-        /// Finds the user whose name (or fully qualified name) and password are the given ones.
+        /// Finds the user whose sign-in name and password are the given ones.
         /// </summary>
-        /// <param name="name">The user name.</param>
+        /// <param name="name">The sign-in name.</param>
         /// <param name="password">The password.</param>
         /// <returns>The user, or null when none matches.</returns>
         public static AuthorizedUser FindUser(string name, string password)
         {
-            return Users().FirstOrDefault(user =>
-                (string.Equals(user.Name, name, StringComparison.OrdinalIgnoreCase)
-                 || string.Equals(user.FullyQualifiedName, name, StringComparison.OrdinalIgnoreCase))
+            return Users().FirstOrDefault(user => string.Equals(user.Name, name, StringComparison.OrdinalIgnoreCase)
                 && (user.Password ?? string.Empty) == password);
         }
     }
