@@ -2,6 +2,7 @@
 namespace Framework.Web.Base
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Web;
@@ -35,7 +36,7 @@ namespace Framework.Web.Base
         /// <returns>The names, or the licence refusal.</returns>
         public virtual ActionResult ListFiles()
         {
-            return Unlicensed() ?? GetResult(Directory.Exists(Folder) ? Directory.GetFiles(Folder).Select(Path.GetFileName).OrderBy(file => file).ToList() : new System.Collections.Generic.List<string>());
+            return Unlicensed() ?? GetResult(Directory.Exists(Folder) ? Directory.GetFiles(Folder).Select(Path.GetFileName).OrderBy(file => file).ToList() : new List<string>());
         }
 
         /// <summary>
