@@ -43,10 +43,8 @@ namespace HmiApplication.DataService.Tests
         {
             var file = new ByteArrayContent(Encoding.ASCII.GetBytes("var speed = 1450;"));
             file.Headers.ContentType = new MediaTypeHeaderValue("text/javascript");
-            var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:8080/CustomScript/Graphics") { Content = new MultipartFormDataContent { { file, "file", "init.js" } } };
-            request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(Operator)));
 
-            AssertRefused(new HttpClient().SendAsync(request).Result);
+            AssertRefused(SendContent("POST", "CustomScript/Graphics", new MultipartFormDataContent { { file, "file", "init.js" } }, Operator));
         }
 
         [Fact]

@@ -68,12 +68,15 @@ namespace HmiApplication.DataService.Tests
         /// <returns>The response.</returns>
         public static HttpResponseMessage Send(string method, string path, string body = null, string user = Operator)
         {
-            var request = new HttpRequestMessage(new HttpMethod(method), path);
-            if (body != null)
-            {
-                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
-            }
+            return SendContent(method, path, body == null ? null : new StringContent(body, Encoding.UTF8, "application/json"), user);
+        }
 
+        /// <summary>
+        /// Sends a request with any content through nginx.
+        /// </summary>
+        public static HttpResponseMessage SendContent(string method, string path, HttpContent content, string user)
+        {
+            var request = new HttpRequestMessage(new HttpMethod(method), path) { Content = content };
             if (user != null)
             {
                 request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(user)));
