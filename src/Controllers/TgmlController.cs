@@ -432,6 +432,7 @@ namespace HmiApplication.DataService.Controllers
                     if (e.HasAttribute("Name") == true)
                     {
                         filterName = nodes[i].Attributes["Name"].Value;
+                        groupByVal = string.Empty;
                         var to = nodes[i].ParentNode;
                         if (to != null)
                         {

@@ -20,6 +20,78 @@ namespace HmiApplication.DataService.Tests
         }
 
         [Fact]
+        public void TgmlBindsAreKeyedByComponentAndBindWithTheIndexOnARepeat()
+        {
+            var binds = Json("POST", "api/tgml/document-getTgmlBinds", "<Tgml><Component Name=\"P1\"><Bind Name=\"Run\"/><Bind Name=\"Run\"/></Component><Bind Name=\"Status\"/></Tgml>");
+
+            Assert.Equal(JToken.Parse("{\"P1.Run\":\"P1.Run\",\"P1.Run1\":\"Run\",\"Status\":\"Status\"}"), binds, JToken.EqualityComparer);
+        }
+
+        [Fact]
+        public void AlarmFiltersAreKeyedByGroupByComponentInstanceAndGroup()
+        {
+            var filters = Json("POST", "api/tgml/document-CreateFiltersArray", "<Tgml><Component Name=\"Pump.A\" GroupBy=\"Area\" InstanceId=\"7\"><Bind Name=\"Run\"/></Component>"
+                + "<Component Name=\"B\" GroupBy=\"Zone\"><Bind Name=\"Speed\"/></Component><Bind Name=\"Status\"/></Tgml>");
+
+            Assert.Equal(new[] { ":Status..", "B:Speed. .Zone", "Pump_A:Run.7.Area" }, ((JObject)filters).Properties().Select(filter => filter.Name).OrderBy(name => name, System.StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void ANestedComponentNamesItsBindsWhileItsGroupByAncestorNamesTheirAlarmFilters()
+        {
+            const string Tgml = "<Tgml><Component Name=\"Outer\" GroupBy=\"Area\" InstanceId=\"1\"><Component Name=\"Inner\"><Bind Name=\"Flow\"/></Component></Component></Tgml>";
+
+            Assert.Equal("Inner.Flow", (string)Json("POST", "api/tgml/document-getTgmlBinds", Tgml)["Inner.Flow"]);
+            Assert.Equal("Outer:Flow.1.Area", (string)Json("POST", "api/tgml/document-CreateFiltersArray", Tgml)["Outer:Flow.1.Area"]);
+        }
+
+        [Fact]
+        public void InstanceIdIsTheFirstComponentsOrASpace()
+        {
+            Assert.Equal("9", (string)Json("POST", "api/tgml/document-getInstanceID", "<Tgml><Component Name=\"A\" InstanceId=\"9\"/><Component Name=\"B\" InstanceId=\"2\"/></Tgml>"));
+            Assert.Equal(" ", (string)Json("POST", "api/tgml/document-getInstanceID", "<Tgml><Component Name=\"A\"/><Component Name=\"B\" InstanceId=\"2\"/></Tgml>"));
+        }
+
+        [Fact]
+        public void ChildTgmlBindsHoldThePercentComponentsAndTheBinds()
+        {
+            var binds = Json("POST", "api/tgml/document-GetChildTGMLBinds", "<Tgml><Component Name=\"%Pump\"><Bind Name=\"Run\"/></Component><Component Name=\"Plain\"><Bind Name=\"Run\"/></Component></Tgml>");
+
+            Assert.Equal(JToken.Parse("{\"%Pump\":\"%Pump\",\"Run\":\"Run\",\"Run1\":\"Run\"}"), binds, JToken.EqualityComparer);
+        }
+
+        [Fact]
+        public void ParentTgmlExposesAreKeyedByComponentInstanceAndName()
+        {
+            var exposes = Exposes("<Tgml><Component Name=\"P1\" InstanceId=\"5\"><Expose Name=\"%Zone=North\"/><Group><Expose Name=\"%Area=South\"/></Group><Expose Name=\"Plain=x\"/></Component></Tgml>");
+
+            Assert.Equal(JToken.Parse("{\"P1.5.%Zone\":\"North\",\"P1.5.%Area\":\"South\"}"), exposes, JToken.EqualityComparer);
+        }
+
+        [Fact]
+        public void ParentTgmlExposesOnAGroupUnderTgmlHaveNoComponent()
+        {
+            Assert.Equal("North", (string)Exposes("<Tgml><Group><Expose Name=\"%Zone=North\"/></Group></Tgml>")[" . .%Zone"]);
+        }
+
+        [Fact]
+        public void ParentTgmlExposesFallBackToTheComponentsWithTheDeviceNameForAnEmptyName()
+        {
+            var exposes = Exposes("<Tgml><Component Name=\"\" InstanceId=\"5\"/><Component Name=\"X\"/></Tgml>");
+
+            Assert.Equal(JToken.Parse("{\".5. \":\"Dev\",\"X. . \":\"X\"}"), exposes, JToken.EqualityComparer);
+        }
+
+        [Fact]
+        public void SecondaryHostAddressWritesTheOfflinePage()
+        {
+            var page = (string)Json("POST", "api/tgml/saveSecondaryHostAddress", "{\"SecondaryIP\":\"http://127.0.0.1:8081/\",\"PopUpMsg\":\"Switch to\"}");
+
+            Assert.Contains("confirm('Switch to http://127.0.0.1:8081/')) window.open('http://127.0.0.1:8081/')", page);
+            Assert.Equal(page, System.IO.File.ReadAllText(System.IO.Path.Combine(Root, "run", "WebHmi", "OfflinePage.html")));
+        }
+
+        [Fact]
         public void DocumentListHoldsTheProjectsDocuments()
         {
             var list = Json("POST", "api/tgml/document-list?projectName=Plant");
@@ -96,6 +168,11 @@ namespace HmiApplication.DataService.Tests
             Assert.Equal("P777.Speed", (string)list["TgmlBind"]["P777.Speed"]);
             Assert.Equal("P777:Run.3.Area", (string)list["TgmlAlarm"]["P777:Run.3.Area"]);
             Assert.NotNull(list["TgmlLink"]["Area1\\Pumps\\Pump_P101"]);
+        }
+
+        private static JToken Exposes(string tgml)
+        {
+            return Json("POST", "api/tgml/document-getParentTgmlExposes", new JObject { ["TgmlContent"] = tgml, ["DeviceName"] = "Dev" }.ToString());
         }
     }
 }
