@@ -1,5 +1,6 @@
 namespace HmiApplication.DataService.Tests
 {
+    using System;
     using System.Linq;
     using HmiApplication.DataService.Mappings;
     using HmiApplication.DataService.Models.Documents;
@@ -15,7 +16,7 @@ namespace HmiApplication.DataService.Tests
         {
             var list = Parse("<Tgml><Component Name=\"Pump.A\" Id=\"c1\" GroupBy=\"Area\" InstanceId=\"3\"><Bind Name=\"Run\"/></Component><Bind Name=\"Plant.Status\"/></Tgml>");
 
-            Assert.Equal(new[] { ":Plant.Status..", "Pump_A:Run.3.Area" }, list.TgmlAlarm.Keys.OrderBy(key => key, System.StringComparer.Ordinal));
+            Assert.Equal(new[] { ":Plant.Status..", "Pump_A:Run.3.Area" }, list.TgmlAlarm.Keys.OrderBy(key => key, StringComparer.Ordinal));
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 namespace HmiApplication.DataService.Tests
 {
+    using System;
+    using System.IO;
     using System.Linq;
     using Newtonsoft.Json.Linq;
     using Xunit;
@@ -33,7 +35,7 @@ namespace HmiApplication.DataService.Tests
             var filters = Json("POST", "api/tgml/document-CreateFiltersArray", "<Tgml><Component Name=\"Pump.A\" GroupBy=\"Area\" InstanceId=\"7\"><Bind Name=\"Run\"/></Component>"
                 + "<Component Name=\"B\" GroupBy=\"Zone\"><Bind Name=\"Speed\"/></Component><Bind Name=\"Status\"/></Tgml>");
 
-            Assert.Equal(new[] { ":Status..", "B:Speed. .Zone", "Pump_A:Run.7.Area" }, ((JObject)filters).Properties().Select(filter => filter.Name).OrderBy(name => name, System.StringComparer.Ordinal));
+            Assert.Equal(new[] { ":Status..", "B:Speed. .Zone", "Pump_A:Run.7.Area" }, ((JObject)filters).Properties().Select(filter => filter.Name).OrderBy(name => name, StringComparer.Ordinal));
         }
 
         [Fact]
@@ -88,7 +90,7 @@ namespace HmiApplication.DataService.Tests
             var page = (string)Json("POST", "api/tgml/saveSecondaryHostAddress", "{\"SecondaryIP\":\"http://127.0.0.1:8081/\",\"PopUpMsg\":\"Switch to\"}");
 
             Assert.Contains("confirm('Switch to http://127.0.0.1:8081/')) window.open('http://127.0.0.1:8081/')", page);
-            Assert.Equal(page, System.IO.File.ReadAllText(System.IO.Path.Combine(Root, "run", "WebHmi", "OfflinePage.html")));
+            Assert.Equal(page, File.ReadAllText(Path.Combine(Root, "run", "WebHmi", "OfflinePage.html")));
         }
 
         [Fact]
