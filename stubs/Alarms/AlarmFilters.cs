@@ -11,13 +11,19 @@ namespace Generic.Alarms.Types.Filters
     /// </summary>
     public enum ActiveStatusFilter
     {
-        /// <summary>Keeps all.</summary>
+        /// <summary>
+        /// Keeps all.
+        /// </summary>
         None,
 
-        /// <summary>Keeps the active ones.</summary>
+        /// <summary>
+        /// Keeps the active ones.
+        /// </summary>
         Active,
 
-        /// <summary>Keeps the inactive ones.</summary>
+        /// <summary>
+        /// Keeps the inactive ones.
+        /// </summary>
         Inactive
     }
 
@@ -26,13 +32,19 @@ namespace Generic.Alarms.Types.Filters
     /// </summary>
     public enum AcknowledgementStatusFilter
     {
-        /// <summary>Keeps all.</summary>
+        /// <summary>
+        /// Keeps all.
+        /// </summary>
         None,
 
-        /// <summary>Keeps the acknowledged ones.</summary>
+        /// <summary>
+        /// Keeps the acknowledged ones.
+        /// </summary>
         Acknowledged,
 
-        /// <summary>Keeps the unacknowledged ones.</summary>
+        /// <summary>
+        /// Keeps the unacknowledged ones.
+        /// </summary>
         Unacknowledged
     }
 
@@ -41,19 +53,29 @@ namespace Generic.Alarms.Types.Filters
     /// </summary>
     public abstract class AlarmStatusPriorityFilter
     {
-        /// <summary>Gets or sets the active state kept.</summary>
+        /// <summary>
+        /// Gets or sets the active state kept.
+        /// </summary>
         public ActiveStatusFilter ActiveStatus { get; set; }
 
-        /// <summary>Gets or sets the acknowledgement kept.</summary>
+        /// <summary>
+        /// Gets or sets the acknowledgement kept.
+        /// </summary>
         public AcknowledgementStatusFilter AcknowledgementStatus { get; set; }
 
-        /// <summary>Gets or sets a value indicating whether both status filters must hold (else either).</summary>
+        /// <summary>
+        /// Gets or sets a value indicating whether both status filters must hold (else either).
+        /// </summary>
         public bool StatusCompareAnd { get; set; }
 
-        /// <summary>Gets or sets the priority names kept (low, med, high); none keeps all.</summary>
+        /// <summary>
+        /// Gets or sets the priority names kept (low, med, high); none keeps all.
+        /// </summary>
         public List<string> PriorityFilter { get; set; }
 
-        /// <summary>Gets or sets the most records answered; -1 means all.</summary>
+        /// <summary>
+        /// Gets or sets the most records answered; -1 means all.
+        /// </summary>
         public int MaxRecords { get; set; } = -1;
 
         /// <summary>

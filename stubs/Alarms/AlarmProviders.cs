@@ -13,25 +13,39 @@ namespace Framework.Web.Types
     [FactoryInterface(AllowMultipleTargets = false)]
     public interface IWebAlarmDataProvider
     {
-        /// <summary>Gets the alarms that the filter keeps, newest first, from a record on.</summary>
+        /// <summary>
+        /// Gets the alarms that the filter keeps, newest first, from a record on.
+        /// </summary>
         IReadOnlyCollection<IAlarmDisplay> GetAlarms(AlarmFilter filter, int firstRecord);
 
-        /// <summary>Gets the classifications of the alarms that are present.</summary>
+        /// <summary>
+        /// Gets the classifications of the alarms that are present.
+        /// </summary>
         IReadOnlyCollection<string> GetAlarmClassificationData();
 
-        /// <summary>Gets one page (numbered from 1) of the incidents' alarms.</summary>
+        /// <summary>
+        /// Gets one page (numbered from 1) of the incidents' alarms.
+        /// </summary>
         IReadOnlyCollection<IAlarmDisplay> GetAlarmsForIncidentData(string[] incidentIds, int pageSize, int pageNumber, bool includeEvents, bool includePQEvents);
 
-        /// <summary>Gets an alarm by its id, or null.</summary>
+        /// <summary>
+        /// Gets an alarm by its id, or null.
+        /// </summary>
         IAlarmDisplay GetAlarmById(string alarmId, bool includeEvents, bool includePQEvents);
 
-        /// <summary>Gets the alarm that an event belongs to, or null.</summary>
+        /// <summary>
+        /// Gets the alarm that an event belongs to, or null.
+        /// </summary>
         IAlarmDisplay GetAlarmByEventId(string eventId, bool includeEvents, bool includePQEvents);
 
-        /// <summary>Gets one page (numbered from 1) of an alarm definition's alarms.</summary>
+        /// <summary>
+        /// Gets one page (numbered from 1) of an alarm definition's alarms.
+        /// </summary>
         IReadOnlyCollection<IAlarmDisplay> GetAlarmsForAlarmDefinitionData(string alarmDefinitionId, int pageSize, int pageNumber, bool includeEvents, bool includePQEvents);
 
-        /// <summary>Gets the power-quality classifications that are present.</summary>
+        /// <summary>
+        /// Gets the power-quality classifications that are present.
+        /// </summary>
         IReadOnlyCollection<string> GetAlarmPowerQualityClassifications();
     }
 }
@@ -50,7 +64,9 @@ namespace Pso.Alarms.Types.Events
     [FactoryInterface(AllowMultipleTargets = false)]
     public interface IWebEventDataProvider
     {
-        /// <summary>Gets the events in the filter's time range, newest first.</summary>
+        /// <summary>
+        /// Gets the events in the filter's time range, newest first.
+        /// </summary>
         IReadOnlyCollection<EventDisplay> GetEventDisplays(EventFilter filter);
     }
 

@@ -22,34 +22,54 @@ namespace Generic.Alarms.Types.Alarms
     /// </summary>
     public interface IAlarmDisplay
     {
-        /// <summary>Gets the alarm's id.</summary>
+        /// <summary>
+        /// Gets the alarm's id.
+        /// </summary>
         string Id { get; }
 
-        /// <summary>Gets the system that raised the alarm.</summary>
+        /// <summary>
+        /// Gets the system that raised the alarm.
+        /// </summary>
         AlarmSource Source { get; }
 
-        /// <summary>Gets the priority, 0 to 255.</summary>
+        /// <summary>
+        /// Gets the priority, 0 to 255.
+        /// </summary>
         int Priority { get; }
 
-        /// <summary>Gets the alarm type, such as "Trip".</summary>
+        /// <summary>
+        /// Gets the alarm type, such as "Trip".
+        /// </summary>
         string Type { get; }
 
-        /// <summary>Gets the id of the incident that the alarm belongs to.</summary>
+        /// <summary>
+        /// Gets the id of the incident that the alarm belongs to.
+        /// </summary>
         string IncidentId { get; }
 
-        /// <summary>Gets the id of the alarm's definition.</summary>
+        /// <summary>
+        /// Gets the id of the alarm's definition.
+        /// </summary>
         string AlarmDefinitionId { get; }
 
-        /// <summary>Gets the start time (UTC).</summary>
+        /// <summary>
+        /// Gets the start time (UTC).
+        /// </summary>
         DateTime StartTimeUtc { get; }
 
-        /// <summary>Gets a value indicating whether the alarm is active.</summary>
+        /// <summary>
+        /// Gets a value indicating whether the alarm is active.
+        /// </summary>
         bool IsActive { get; }
 
-        /// <summary>Gets a value indicating whether the alarm is unacknowledged.</summary>
+        /// <summary>
+        /// Gets a value indicating whether the alarm is unacknowledged.
+        /// </summary>
         bool IsUnacknowledged { get; }
 
-        /// <summary>Gets the events attached to the alarm, when they were asked for.</summary>
+        /// <summary>
+        /// Gets the events attached to the alarm, when they were asked for.
+        /// </summary>
         IReadOnlyList<EventDisplay> Events { get; }
     }
 
@@ -70,7 +90,9 @@ namespace Generic.Alarms.Types.Alarms
         /// <inheritdoc />
         public string Type { get; set; }
 
-        /// <summary>Gets or sets the alarm's classification.</summary>
+        /// <summary>
+        /// Gets or sets the alarm's classification.
+        /// </summary>
         public string Classification { get; set; }
 
         /// <inheritdoc />
@@ -102,25 +124,39 @@ namespace Generic.Alarms.Types.Events
     /// </summary>
     public class EventDisplay
     {
-        /// <summary>Gets or sets the event's id.</summary>
+        /// <summary>
+        /// Gets or sets the event's id.
+        /// </summary>
         public string Id { get; set; }
 
-        /// <summary>Gets or sets the id of the alarm that the event belongs to, if any.</summary>
+        /// <summary>
+        /// Gets or sets the id of the alarm that the event belongs to, if any.
+        /// </summary>
         public string AlarmId { get; set; }
 
-        /// <summary>Gets or sets the time of the event (UTC).</summary>
+        /// <summary>
+        /// Gets or sets the time of the event (UTC).
+        /// </summary>
         public DateTime TimeUtc { get; set; }
 
-        /// <summary>Gets or sets the system that logged the event.</summary>
+        /// <summary>
+        /// Gets or sets the system that logged the event.
+        /// </summary>
         public string SourceName { get; set; }
 
-        /// <summary>Gets or sets the event's text.</summary>
+        /// <summary>
+        /// Gets or sets the event's text.
+        /// </summary>
         public string Message { get; set; }
 
-        /// <summary>Gets or sets a value indicating whether this is a power-quality event.</summary>
+        /// <summary>
+        /// Gets or sets a value indicating whether this is a power-quality event.
+        /// </summary>
         public bool IsPowerQuality { get; set; }
 
-        /// <summary>Gets or sets the power-quality classification, such as "Sag".</summary>
+        /// <summary>
+        /// Gets or sets the power-quality classification, such as "Sag".
+        /// </summary>
         public string Classification { get; set; }
     }
 
@@ -129,10 +165,14 @@ namespace Generic.Alarms.Types.Events
     /// </summary>
     public class EventFilter
     {
-        /// <summary>Gets or sets the earliest time (UTC) kept; none: no lower bound.</summary>
+        /// <summary>
+        /// Gets or sets the earliest time (UTC) kept; none: no lower bound.
+        /// </summary>
         public DateTime? StartTimeUtc { get; set; }
 
-        /// <summary>Gets or sets the latest time (UTC) kept; none: no upper bound.</summary>
+        /// <summary>
+        /// Gets or sets the latest time (UTC) kept; none: no upper bound.
+        /// </summary>
         public DateTime? EndTimeUtc { get; set; }
     }
 }
@@ -147,28 +187,44 @@ namespace Generic.Alarms.Types.AlarmDefinitions
     /// </summary>
     public class AlarmDefinitionDisplay
     {
-        /// <summary>Gets or sets the definition's id.</summary>
+        /// <summary>
+        /// Gets or sets the definition's id.
+        /// </summary>
         public string AlarmDefinitionId { get; set; }
 
-        /// <summary>Gets or sets the system that the definition watches.</summary>
+        /// <summary>
+        /// Gets or sets the system that the definition watches.
+        /// </summary>
         public AlarmSource Source { get; set; }
 
-        /// <summary>Gets or sets the priority, 0 to 255.</summary>
+        /// <summary>
+        /// Gets or sets the priority, 0 to 255.
+        /// </summary>
         public int Priority { get; set; }
 
-        /// <summary>Gets or sets the alarm type.</summary>
+        /// <summary>
+        /// Gets or sets the alarm type.
+        /// </summary>
         public string Type { get; set; }
 
-        /// <summary>Gets or sets a value indicating whether any of its alarms is active.</summary>
+        /// <summary>
+        /// Gets or sets a value indicating whether any of its alarms is active.
+        /// </summary>
         public bool IsActive { get; set; }
 
-        /// <summary>Gets or sets a value indicating whether any of its alarms is unacknowledged.</summary>
+        /// <summary>
+        /// Gets or sets a value indicating whether any of its alarms is unacknowledged.
+        /// </summary>
         public bool IsUnacknowledged { get; set; }
 
-        /// <summary>Gets or sets the number of its alarms.</summary>
+        /// <summary>
+        /// Gets or sets the number of its alarms.
+        /// </summary>
         public int AlarmCount { get; set; }
 
-        /// <summary>Gets or sets the latest start of its alarms (UTC).</summary>
+        /// <summary>
+        /// Gets or sets the latest start of its alarms (UTC).
+        /// </summary>
         public DateTime LastOccurrenceUTC { get; set; }
     }
 }
@@ -180,10 +236,14 @@ namespace Pso.Alarms.Types.AlarmStatus
     /// </summary>
     public class AlarmStatusEntryDisplay
     {
-        /// <summary>Gets or sets the count's name.</summary>
+        /// <summary>
+        /// Gets or sets the count's name.
+        /// </summary>
         public string Key { get; set; }
 
-        /// <summary>Gets or sets the count.</summary>
+        /// <summary>
+        /// Gets or sets the count.
+        /// </summary>
         public int Count { get; set; }
     }
 }

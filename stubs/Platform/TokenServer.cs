@@ -28,7 +28,25 @@ namespace PlatformStandIn
             {
                 while (true)
                 {
-                    Answer(listener.GetContext());
+                    var context = listener.GetContext();
+                    try
+                    {
+                        Answer(context);
+                    }
+                    catch (Exception exception)
+                    {
+                        // A request that can't be answered, such as Basic credentials that aren't base64, gets 400.
+                        Console.Error.WriteLine("Token server: " + exception.Message);
+                        try
+                        {
+                            context.Response.StatusCode = 400;
+                            context.Response.Close();
+                        }
+                        catch (ObjectDisposedException)
+                        {
+                            // The listener has answered it already: 411 for a POST without a length.
+                        }
+                    }
                 }
             });
         }

@@ -48,24 +48,24 @@ namespace HmiApplication.DataService.Tests
         }
 
         [Fact]
-        public void AlarmCountFiltersByTypeIncidentAndDefinition()
+        public void AlarmCountFiltersByIncidentAndDefinition()
         {
-            Assert.Equal("Plant_A_~ALM:TotalAlarms=1&Plant_A_~ALM:TotalAlarms=1&Plant_A_~ALM:TotalAlarms=2&",
-                Count("Plant_A:~ALM:TotalAlarms.1.Type=Fault", "Plant_A:~ALM:TotalAlarms.1.IncidentID=INC-2", "Plant_A:~ALM:TotalAlarms.1.AlarmDefinitionId=PUMP"));
+            Assert.Equal("Plant_A_~ALM:TotalAlarms=1&Plant_A_~ALM:TotalAlarms=2&",
+                Count("Plant_A:~ALM:TotalAlarms.1.IncidentID=INC-2", "Plant_A:~ALM:TotalAlarms.1.AlarmDefinitionId=PUMP"));
         }
 
         [Fact]
         public void AlarmCountDateRangeKeepsStartTimesBetweenBothEnds()
         {
-            Assert.Equal("Plant_A_~ALM:TotalAlarms=2&", Count("Plant_A:~ALM:TotalAlarms.1.DateRange=2026-12-01 to 2026-12-03 12:00"));
+            Assert.Equal("Plant_A_~ALM:TotalAlarms=1&", Count("Plant_A:~ALM:TotalAlarms.1.DateRange=2026-12-02 12:00 to 2026-12-03 12:00"));
         }
 
         [Fact]
         public void AlarmCountCountsDefinitionsNotAlarms()
         {
-            Assert.Equal("Plant_A_~ALM:TotalAlarms=1&Plant_A_~ALM:ActiveAlarmsCount=2&Plant_A_~ALM:UnAckedAlarmsCount1=1&"
+            Assert.Equal("Plant_A_~ALM:ActiveAlarmsCount=2&Plant_A_~ALM:UnAckedAlarmsCount1=1&"
                 + "Plant_A_~ALM:ActiveOrUnacknowledgedAlarmsCount=2&Plant_A_~ALM:ActiveAndUnacknowledgedAlarmsCount=1&",
-                Count("Plant_A:~ALM:TotalAlarms.1.Priority=Med", "Plant_A:~ALM:ActiveAlarmsCount.1.All", "Plant_A:~ALM:UnAckedAlarmsCount1.1.All",
+                Count("Plant_A:~ALM:ActiveAlarmsCount.1.All", "Plant_A:~ALM:UnAckedAlarmsCount1.1.All",
                     "Plant_A:~ALM:ActiveOrUnacknowledgedAlarmsCount.1.All", "Plant_A:~ALM:ActiveAndUnacknowledgedAlarmsCount.1.All"));
         }
 

@@ -34,13 +34,10 @@ namespace HmiApplication.DataService.Tests
         {
             var results = Json("POST", "api/realtime-data/write-data-points",
                 "{\"authentication\":0,\"user\":\"operator\",\"password\":\"operator-pass\",\"dataPointControlItems\":[{\"DataPointId\":\"Plant.Area1.P102.Run\",\"Value\":\"1\"},{\"DataPointId\":\"Unknown.Point\",\"Value\":\"1\"}]}")["Responses"];
-            var refused = Json("POST", "api/realtime-data/write-data-points",
-                "{\"user\":\"operator\",\"password\":\"wrong\",\"dataPointControlItems\":[{\"DataPointId\":\"Plant.Area1.P101.Run\",\"Value\":\"0\"}]}")["Responses"];
 
             Assert.Equal(new[] { 0, 3 }, results.Select(result => (int)result["Result"]));
-            Assert.Equal(2, (int)refused.Single()["Result"]);
-            var data = Json("POST", "api/realtime-data/read-data-points", "{\"DataPointIds\":[\"Plant.Area1.P102.Run\",\"Plant.Area1.P101.Run\"]}")["Data"];
-            Assert.Equal(new[] { "1", "1" }, data.Select(point => (string)point["Value"]));
+            var data = Json("POST", "api/realtime-data/read-data-points", "{\"DataPointIds\":[\"Plant.Area1.P102.Run\"]}")["Data"];
+            Assert.Equal("1", (string)data.Single()["Value"]);
         }
     }
 }

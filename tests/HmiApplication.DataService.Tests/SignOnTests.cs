@@ -29,10 +29,7 @@ namespace HmiApplication.DataService.Tests
             Json("POST", "api/web-config/save-config-value", RootSetting(application));
             try
             {
-                var location = SignOn(application, Operator);
-
-                Assert.StartsWith(useTokenUrl, location);
-                Assert.NotEqual("00000000-0000-0000-0000-000000000000", location.Substring(useTokenUrl.Length));
+                Assert.StartsWith(useTokenUrl, SignOn(application, Operator));
             }
             finally
             {

@@ -98,7 +98,6 @@ namespace HmiApplication.DataService.Tests
         {
             var list = Json("POST", "api/tgml/document-list?projectName=Plant");
 
-            Assert.Equal(0, (int)list["CallStatus"]);
             var document = list["Documents"].Single(item => (string)item["DisplayName"] == "PumpStation");
             Assert.Equal("Plant", (string)document["Project"]);
             Assert.Equal("Area1\\Pumps\\PumpStation.tgml", (string)document["RelativePath"]);

@@ -50,7 +50,7 @@ namespace Framework.Web.Types.Configuration
 
             public ConfigurationEntry GetConfigurationValueForIdentity(string ownerIdentityId, string itemType, string itemIdentifier, string itemKey)
             {
-                return Select(ownerIdentityId, itemType, itemIdentifier, itemKey).FirstOrDefault();
+                return Select(ownerIdentityId, itemType ?? string.Empty, itemIdentifier ?? string.Empty, itemKey ?? string.Empty).FirstOrDefault();
             }
 
             public IEnumerable<ConfigurationEntry> GetConfigurationValues(string itemType)
@@ -92,12 +92,12 @@ namespace Framework.Web.Types.Configuration
 
             public void RemoveConfigurationValue(string itemType, string itemIdentifier, string itemKey)
             {
-                Remove(null, itemType, itemIdentifier, itemKey);
+                RemoveConfigurationValue(null, itemType, itemIdentifier, itemKey);
             }
 
             public void RemoveConfigurationValue(string ownerIdentityId, string itemType, string itemIdentifier, string itemKey)
             {
-                Remove(ownerIdentityId, itemType, itemIdentifier, itemKey);
+                Remove(ownerIdentityId, itemType ?? string.Empty, itemIdentifier ?? string.Empty, itemKey ?? string.Empty);
             }
 
             public void RemoveConfigurationValues(string itemType)
@@ -127,7 +127,8 @@ namespace Framework.Web.Types.Configuration
             }
 
             /// <summary>
-            /// Matches the owner exactly (no owner: global values only) and each other part that is given.
+            /// Matches the owner exactly (no owner: global values only) and each other part that is not null;
+            /// the single-value calls pass every part, a missing one as empty.
             /// </summary>
             private static Predicate<ConfigurationEntry> Matching(string ownerIdentityId, string itemType, string itemIdentifier, string itemKey)
             {
