@@ -240,9 +240,9 @@ namespace HmiApplication.DataService.Controllers
                             }
                             if (keyval.Value.Priority != null && keyval.Value.Priority.Count > 0)
                             {
-                                // Only the smallest threshold collected is used, and it must equal
-                                // the alarm priority exactly. It is not a lower bound.
-                                filteredAlarms = filteredAlarms.Where(x => x.Priority == keyval.Value.Priority.Min());
+                                // Only the smallest threshold collected is used, as a lower bound:
+                                // every alarm whose priority is at or above it is kept.
+                                filteredAlarms = filteredAlarms.Where(x => x.Priority >= keyval.Value.Priority.Min());
                             }
                             if (keyval.Value.AlarmType != null && keyval.Value.AlarmType.Count > 0)
                             {

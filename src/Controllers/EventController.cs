@@ -51,7 +51,7 @@ namespace HmiApplication.DataService.Controllers
             catch (Exception ex)
             {
                 _logger.LogError(LoggingSource, "There was an issue retrieving Events", ex);
-                throw ex;
+                throw;
             }
         }
     }

@@ -31,7 +31,7 @@ namespace HmiApplication.DataService.Controllers
         private const string LoggingSource = "TgmlController";
         private const string IconClassForFile = "icon-settings-16";
         private const string IconClassForFolder = "icon-folder-yellow-24";
-        public static Hashtable parentExposeHashTable;
+        public Hashtable parentExposeHashTable;
         private readonly IGenericClient _genericClient;
         private readonly IWebLogger _webLogger;
         public TgmlController() : this(new GenericClient(), new Logger(LoggingSource).Instance)
@@ -447,7 +447,7 @@ namespace HmiApplication.DataService.Controllers
                                         continue;
                                     }
                                     groupByVal = to.Attributes["GroupBy"].Value;
-                                    compName = to.Attributes["Name"].Value;
+                                    compName = to.Attributes["Name"]?.Value;
                                     if (e.HasAttribute("InstanceId") == true)
                                     {
                                         AlmFilterValStr = to.Attributes["InstanceId"].Value;
@@ -635,7 +635,7 @@ namespace HmiApplication.DataService.Controllers
                     {
                         string[] strExposeSplit = nodes[i].Attributes["Name"].Value.Split('=');
                         exposeName = strExposeSplit[0];
-                        valuetext = strExposeSplit[1];
+                        valuetext = strExposeSplit.Length > 1 ? strExposeSplit[1] : string.Empty;
                         if (nodes[i].ParentNode.LocalName == "Group" || nodes[i].ParentNode.LocalName == "Ellipse" || nodes[i].ParentNode.LocalName == "Curve" || nodes[i].ParentNode.LocalName == "Line" || nodes[i].ParentNode.LocalName == "Text" || nodes[i].ParentNode.LocalName == "TextBox" || nodes[i].ParentNode.LocalName == "Rectangle")
                         {
                             if (nodes[i].ParentNode.ParentNode.LocalName == "Tgml" || nodes[i].ParentNode.ParentNode.LocalName == "Group")
@@ -646,14 +646,14 @@ namespace HmiApplication.DataService.Controllers
                             }
                             else
                             {
-                                compName = nodes[i].ParentNode.ParentNode.Attributes["Name"].Value;
-                                InstanceId = nodes[i].ParentNode.ParentNode.Attributes["InstanceId"].Value;
+                                compName = nodes[i].ParentNode.ParentNode.Attributes["Name"]?.Value ?? " ";
+                                InstanceId = nodes[i].ParentNode.ParentNode.Attributes["InstanceId"]?.Value ?? " ";
                             }
                         }
                         else
                         {
-                            compName = nodes[i].ParentNode.Attributes["Name"].Value;
-                            InstanceId = nodes[i].ParentNode.Attributes["InstanceId"].Value;
+                            compName = nodes[i].ParentNode.Attributes["Name"]?.Value ?? " ";
+                            InstanceId = nodes[i].ParentNode.Attributes["InstanceId"]?.Value ?? " ";
                         }
                         keyText = compName + "." + InstanceId + "." + exposeName;
                         if (!string.IsNullOrEmpty(valuetext) && !string.IsNullOrEmpty(keyText))
@@ -743,7 +743,11 @@ namespace HmiApplication.DataService.Controllers
                 {
                     for (int i = 0; i <= xmlnode.Count - 1; i++)
                     {
-                        string linkName = xmlnode[i].Attributes["Name"].Value;
+                        string linkName = xmlnode[i].Attributes["Name"]?.Value;
+                        if (linkName == null)
+                        {
+                            continue;
+                        }
                         strLinkName = LinkValue = linkName;
                         if (hashtable.ContainsKey(strLinkName) || hashtable.ContainsValue(LinkValue))
                         {
@@ -783,6 +787,10 @@ namespace HmiApplication.DataService.Controllers
             {
                 if (requestString != null)
                 {
+                    if (!Uri.TryCreate(requestString.SecondaryIP, UriKind.Absolute, out Uri secondaryUri) || (secondaryUri.Scheme != Uri.UriSchemeHttp && secondaryUri.Scheme != Uri.UriSchemeHttps))
+                    {
+                        throw new ArgumentException("The secondary address must be an http or https address.");
+                    }
                     popContent.Append(requestString.PopUpMsg + " " + requestString.SecondaryIP);
                     string confirmText = System.Web.HttpUtility.JavaScriptStringEncode(requestString.PopUpMsg + " " + requestString.SecondaryIP);
                     string secondaryAddress = System.Web.HttpUtility.JavaScriptStringEncode(requestString.SecondaryIP);
@@ -799,6 +807,7 @@ namespace HmiApplication.DataService.Controllers
             catch (Exception exception)
             {
                 _webLogger.LogError(LoggingSource, "Error while generating Pop-up", exception);
+                throw;
             }
             return GetResult(sb.ToString());
         }

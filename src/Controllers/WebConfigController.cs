@@ -61,7 +61,7 @@ namespace HmiApplication.DataService.Controllers
                         configurationEntry.ItemIdentifier,
                         configurationEntry.ItemKey);
                 }
-                else
+                else if (configurationEntry != null)
                 {
                     configurationValue = _webConfig.GetConfigurationValue(
                         configurationEntry.ItemType,
@@ -198,7 +198,7 @@ namespace HmiApplication.DataService.Controllers
                         configurationEntry.ItemIdentifier,
                         configurationEntry.ItemKey);
                 }
-                else
+                else if (configurationEntry != null)
                 {
                     _webConfig.RemoveConfigurationValue(
                         configurationEntry.ItemType,

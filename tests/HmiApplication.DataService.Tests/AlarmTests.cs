@@ -41,9 +41,9 @@ namespace HmiApplication.DataService.Tests
         }
 
         [Fact]
-        public void AlarmCountPriorityMatchesTheSmallestThresholdExactly()
+        public void AlarmCountPriorityKeepsAlarmsFromTheSmallestThresholdUp()
         {
-            Assert.Equal("Plant_B_~ALM:TotalAlarms=1&~ALM:TotalAlarms=2&",
+            Assert.Equal("Plant_B_~ALM:TotalAlarms=2&~ALM:TotalAlarms=3&",
                 Count("Plant_B:~ALM:TotalAlarms.1.Priority=High&Priority=Med", ":~ALM:TotalAlarms.1.Priority=High"));
         }
 

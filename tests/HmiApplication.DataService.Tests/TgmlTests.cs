@@ -68,6 +68,20 @@ namespace HmiApplication.DataService.Tests
             var exposes = Exposes("<Tgml><Component Name=\"P1\" InstanceId=\"5\"><Expose Name=\"%Zone=North\"/><Group><Expose Name=\"%Area=South\"/></Group><Expose Name=\"Plain=x\"/></Component></Tgml>");
 
             Assert.Equal(JToken.Parse("{\"P1.5.%Zone\":\"North\",\"P1.5.%Area\":\"South\"}"), exposes, JToken.EqualityComparer);
+            Assert.Equal("North", (string)Exposes("<Tgml><Component Name=\"P1\"><Expose Name=\"%Zone=North\"/></Component></Tgml>")["P1. .%Zone"]);
+        }
+
+        [Fact]
+        public void ParentTgmlExposesOfConcurrentRequestsHoldOnlyTheirOwn()
+        {
+            var answers = Enumerable.Range(0, 16).AsParallel().WithDegreeOfParallelism(16).Select(n =>
+            {
+                var names = ((JObject)Exposes("<Tgml>" + string.Concat(Enumerable.Range(0, 1000).Select(i => "<Component Name=\"C" + n + "\" InstanceId=\"" + i + "\"><Expose Name=\"%Z=V\"/></Component>")) + "</Tgml>"))
+                    .Properties().Select(expose => expose.Name).ToArray();
+                return names.Count(name => !name.StartsWith("C" + n + ".")) + " foreign of " + names.Length;
+            }).ToArray();
+
+            Assert.All(answers, answer => Assert.Equal("0 foreign of 1000", answer));
         }
 
         [Fact]
