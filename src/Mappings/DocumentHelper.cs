@@ -105,7 +105,7 @@ namespace HmiApplication.DataService.Mappings
         /// <summary>
         /// The duplicate bind count.
         /// </summary>
-        private static int duplicateBindCount; 
+        private int duplicateBindCount; 
 
         /// <summary>
         /// Initializes a new instance of the DocumentHelper class.
@@ -318,8 +318,8 @@ namespace HmiApplication.DataService.Mappings
                         // This logic is to check for duplicate keys and re assigning the value as appended with incrementing numbers for duplicates keys.
                         duplicateBindCount++;
                         _webLogger.LogDebug(LoggingSource, "tgmlBind ContainsKey" + this.strComponentandBindNameKey);
-                        // The counter is static and never reset, so suffixes keep growing across
-                        // documents and requests; "Pump.Run" may become "Pump.Run7".
+                        // The counter belongs to this helper and counts the repeats of its document,
+                        // so "Pump.Run" may become "Pump.Run2".
                         this.strComponentandBindNameKey = this.strComponentandBindNameKey + duplicateBindCount.ToString();
                         // A renamed duplicate stores the bare bind name as its value, not the
                         // component-qualified one.
@@ -729,8 +729,10 @@ namespace HmiApplication.DataService.Mappings
         /// </summary>
         private void ResetToEmpty()
         {
-            // Clears every piece of parsing state, including link fields; the definition name and
-            // component id are not cleared and carry over until they are reassigned.
+            // Clears every piece of parsing state, including link fields, the definition name and
+            // the component id, so nothing carries over to the next Bind.
+            this.strCompDefinitionName = null;
+            this.strCompIdValue = null;
             this.strGroupByCompName = string.Empty;
             this.strComponentandBindNameKey = string.Empty;
             this.BindValue = string.Empty;

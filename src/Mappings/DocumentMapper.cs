@@ -106,13 +106,14 @@ namespace HmiApplication.DataService.Mappings
                     {
                         foreach (string value in customExposeArray)
                         {
-                            string[] fieldValue = value.Split('=');
-                            // A pair without '=' has no second part, so indexing it throws
-                            // IndexOutOfRangeException; a key that appears twice throws
-                            // ArgumentException from Add. Either error ends the whole replacement.
-                            // Only the first '=' separates key from value, so "k=a=b" keeps just
-                            // "a".
-                            customExposeDictionary.Add(fieldValue[0], fieldValue[1]);
+                            string[] fieldValue = value.Split(new[] { '=' }, 2);
+                            // A pair without '=' (such as the empty one after a trailing comma)
+                            // and a repeat of a key already given are skipped. Only the first '='
+                            // separates key from value, so "k=a=b" keeps "a=b".
+                            if (fieldValue.Length == 2 && !customExposeDictionary.ContainsKey(fieldValue[0]))
+                            {
+                                customExposeDictionary.Add(fieldValue[0], fieldValue[1]);
+                            }
                         }
                     }
 

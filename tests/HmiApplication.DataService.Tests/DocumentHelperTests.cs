@@ -30,6 +30,13 @@ namespace HmiApplication.DataService.Tests
         }
 
         [Fact]
+        public void AnEarlierComponentNamesNoLaterBindOutsideIt()
+        {
+            Assert.Equal(new[] { "Pump.Run", "Status" }, Parse("<Tgml><Component Name=\"Pump\"><Bind Name=\"Run\"/></Component><Bind Name=\"Status\"/></Tgml>").TgmlBind.Keys.OrderBy(key => key, StringComparer.Ordinal));
+            Assert.DoesNotContain("Pump7.Flow", Parse("<Tgml><Component Name=\"Definition\" Id=\"c1\"><Bind Name=\"Run\"/></Component><Component><Bind Name=\"Flow\"/></Component><Use Name=\"Pump7\" SourceContent=\"#c1\"/></Tgml>").TgmlBind.Keys);
+        }
+
+        [Fact]
         public void ARepeatedBindKeyGetsANumberedSuffix()
         {
             var list = Parse("<Tgml><Component Name=\"A\"><Bind Name=\"Run\"/><Bind Name=\"Run\"/></Component></Tgml>");

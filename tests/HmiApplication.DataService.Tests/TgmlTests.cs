@@ -183,6 +183,8 @@ namespace HmiApplication.DataService.Tests
             Assert.Equal("P777.Speed", (string)list["TgmlBind"]["P777.Speed"]);
             Assert.Equal("P777:Run.3.Area", (string)list["TgmlAlarm"]["P777:Run.3.Area"]);
             Assert.NotNull(list["TgmlLink"]["Area1\\Pumps\\Pump_P101"]);
+            Assert.Contains("<Text Content=\"Zone South\" />", (string)Json("GET", "api/tgml/document-content-list-cache?projectName=Plant&relativePath=Area1%5CPumps%5CPumpStation.tgml"
+                + "&customExpose=Zone%3DSouth%2C&parentProject=Site")["TgmlContent"]);
         }
 
         private static JToken Exposes(string tgml)
