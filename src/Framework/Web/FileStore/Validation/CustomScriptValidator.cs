@@ -22,7 +22,7 @@ namespace Framework.Web.FileStore.Validation
         /// <summary>
         /// One or more content types that satisfy the file for being a script.
         /// </summary>
-        private static readonly string[] ValidContentTypes = { "text/javascript", "text/javascript", "application/x-javascript" };
+        private static readonly string[] ValidContentTypes = { "text/javascript", "application/javascript", "application/x-javascript" };
 
         /// <summary>
         /// The web logger for this service.
