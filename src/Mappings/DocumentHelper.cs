@@ -394,6 +394,8 @@ namespace HmiApplication.DataService.Mappings
             XmlNodeList referenceComponentNodeList = xmlDocument.SelectNodes("Tgml/Use");
             if (referenceComponentNodeList.Count > 0)
             {                
+                // The matching Use's name, kept so a later Use that doesn't match can't undo it.
+                string matchedComponentName = null;
                 for (var i = 0; i <= referenceComponentNodeList.Count - 1; i++)
                 {
                     XmlElement referenceComponentNode = referenceComponentNodeList[i] as XmlElement;
@@ -413,7 +415,7 @@ namespace HmiApplication.DataService.Mappings
                             // visited, set by the caller.
                             if (sourceContentValue == this.strCompIdValue)
                             {
-                                this.strCompName = refComponentName;
+                                this.strCompName = matchedComponentName = refComponentName;
                             }
                             else
                             {
@@ -544,6 +546,9 @@ namespace HmiApplication.DataService.Mappings
                         }
                     }
                 }
+
+                // The Bind that follows is keyed under the matching Use, whatever Use came last.
+                this.strCompName = matchedComponentName ?? this.strCompName;
             }
         }
 
