@@ -14,6 +14,7 @@ using Framework.Web.Types.Logging;
 using GenericGrpcStandard.Client;
 using GenericGrpcStandard.Interfaces;
 using HmiApplication.DataService.Communications;
+using HmiApplication.DataService.Helpers;
 using HmiApplication.DataService.Mappings;
 using HmiApplication.DataService.Models.Bindings;
 using HmiApplication.DataService.Models.Documents;
@@ -66,7 +67,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue retrieving the TGML Document List",
+                _webLogger.LogError(LoggingSource, Constants.Retrieve_Tgml_doc_list,
                     $"{exception} Project Name : {projectName}");
                 throw exception;
             }
@@ -103,7 +104,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue retrieving the TGML Document List",
+                _webLogger.LogError(LoggingSource, Constants.Retrieve_Tgml_doc_list,
                     $"{exception} Project Name : {documentRequest.Project}");
                 throw exception;
             }
@@ -149,7 +150,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue retrieving TGML Document Contents",
+                _webLogger.LogError(LoggingSource, Constants.Retrieve_Tgml_doc_content,
                     exception);
                 throw exception;
             }
@@ -184,7 +185,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue retrieving TGML Files",
+                _webLogger.LogError(LoggingSource, Constants.Retrieve_Tgml_files,
                     exception);
                 throw exception;
             }
@@ -214,7 +215,7 @@ namespace HmiApplication.DataService.Controllers
                         if (!relativePathList.ContainsKey(relativePath.ToString()))
                         {
                             string folderName = Filedirectory.Split('\\')[i];
-                            folderid = "folder_" + ReplaceSpecialCharWithHexa(relativePath.ToString());
+                            folderid = Constants.Folder + ReplaceSpecialCharWithHexa(relativePath.ToString());
                             relativePathList.Add(relativePath.ToString(), folderid);
                             TgmlDocumentList tgmlIndividual = new TgmlDocumentList();
                             tgmlIndividual.ItemId = folderid;
@@ -398,7 +399,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue retrieving TGML Document Contents Cache",
+                _webLogger.LogError(LoggingSource, Constants.Retrieve_Tgml_doc_content_Cache,
                     exception);
                 throw exception;
             }
@@ -765,7 +766,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "Error while getting TGML Links",
+                _webLogger.LogError(LoggingSource, Constants.Error_Tgml_Links,
                     exception);
             }
             return GetResult(hashtable);
@@ -782,7 +783,7 @@ namespace HmiApplication.DataService.Controllers
             var requestStream = Request.InputStream;
             requestStream.Seek(0, SeekOrigin.Begin);
             WebRedundencyPopUpRequest requestString = JsonConvert.DeserializeObject<WebRedundencyPopUpRequest>(new StreamReader(requestStream).ReadToEnd());
-            string webHomePath = HostingEnvironment.MapPath("~/").Replace("SystemDataService", "WebHmi");
+            string webHomePath = HostingEnvironment.MapPath("~/").Replace(Constants.SystemDataService, Constants.WebHmi);
             try
             {
                 if (requestString != null)
@@ -806,7 +807,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "Error while generating Pop-up", exception);
+                _webLogger.LogError(LoggingSource, Constants.Error_Popup, exception);
                 throw;
             }
             return GetResult(sb.ToString());
@@ -866,7 +867,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception exception)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue retrieving TGML Document Bind Link AlarmFilter",
+                _webLogger.LogError(LoggingSource, Constants.Retrieve_Tgml_doc_bind_link_alarmfilter,
                 exception);
                 throw exception;
             }

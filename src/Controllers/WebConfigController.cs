@@ -13,6 +13,7 @@ using GenericGrpcStandard.Client;
 using GenericGrpcStandard.Interfaces;
 using HmiApplication.DataService.Communications;
 using HmiApplication.DataService.Configuration.Models;
+using HmiApplication.DataService.Helpers;
 using Newtonsoft.Json;
 using Protobuf.LogConfig;
 
@@ -71,7 +72,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (IOException ex)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue getting a web config entry", ex);
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entry_Issue, ex);
                 throw;
             }
             
@@ -123,7 +124,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception ex)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue getting web config entries", ex);
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Enteries_Issue, ex);
                 throw;
             }
             
@@ -138,7 +139,7 @@ namespace HmiApplication.DataService.Controllers
             stream.Seek(0, SeekOrigin.Begin);
             
             var configurationEntry = JsonConvert.DeserializeObject<ConfigurationEntry>(new StreamReader(stream).ReadToEnd());
-            var result = "No exceptions encountered";
+            var result = Constants.ResponseMsg_NoExceptions;
             
             try
             {
@@ -146,8 +147,8 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception ex)
             {
-                result = "There was an issue saving the configuration entry";
-                _webLogger.LogError(LoggingSource, "There was an issue saving a web config entry", ex);
+                result = Constants.ResponseMsg_ExceptionsEncountered;
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entry_Issue_Saving, ex);
                 throw;
             }
             
@@ -162,7 +163,7 @@ namespace HmiApplication.DataService.Controllers
             stream.Seek(0, SeekOrigin.Begin);
             
             var configurationEntries = JsonConvert.DeserializeObject<ConfigurationEntries>(new StreamReader(stream).ReadToEnd());
-            var result = "No exceptions encountered";
+            var result = Constants.ResponseMsg_NoExceptions;
             
             try
             {
@@ -170,8 +171,8 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception ex)
             {
-                result = "There was an issue saving the configuration entry";
-                _webLogger.LogError(LoggingSource, "There was an issue saving the web config entries", ex);
+                result = Constants.ResponseMsg_ExceptionsEncountered;
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entries_Issue_Saving, ex);
                 throw;
             }
             
@@ -186,7 +187,7 @@ namespace HmiApplication.DataService.Controllers
             stream.Seek(0, SeekOrigin.Begin);
             
             var configurationEntry = JsonConvert.DeserializeObject<ConfigurationEntry>(new StreamReader(stream).ReadToEnd());
-            var result = "No exceptions encountered";
+            var result = Constants.ResponseMsg_NoExceptions;
             
             try
             {
@@ -208,8 +209,8 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception ex)
             {
-                result = "There was an issue saving the configuration entry";
-                _webLogger.LogError(LoggingSource, "There was an issue removing a web config entry", ex);
+                result = Constants.ResponseMsg_ExceptionsEncountered;
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entry_Issue_Removing, ex);
                 throw;
             }
             
@@ -226,7 +227,7 @@ namespace HmiApplication.DataService.Controllers
             stream.Seek(0, SeekOrigin.Begin);
             
             var configurationEntry = JsonConvert.DeserializeObject<ConfigurationEntry>(new StreamReader(stream).ReadToEnd());
-            var result = "No exceptions encountered";
+            var result = Constants.ResponseMsg_NoExceptions;
             
             try
             {
@@ -243,8 +244,8 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception ex)
             {
-                result = "There was an issue saving the configuration entry";
-                _webLogger.LogError(LoggingSource, "There was an issue removing a web config entries", ex);
+                result = Constants.ResponseMsg_ExceptionsEncountered;
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entries_Issue_Removing, ex);
                 throw;
             }
             
@@ -287,7 +288,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (IOException ex)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue getting a web config entry", ex);
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entry_Issue, ex);
                 throw;
             }
             
@@ -323,7 +324,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception ex)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue saving a web config entry", ex);
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entry_Issue_Saving, ex);
                 throw;
             }
 
@@ -350,7 +351,7 @@ namespace HmiApplication.DataService.Controllers
             }
             catch (Exception ex)
             {
-                _webLogger.LogError(LoggingSource, "There was an issue saving a web config entry", ex);
+                _webLogger.LogError(LoggingSource, Constants.WebConfig_Entry_Issue_Saving, ex);
                 throw;
             }
             
