@@ -147,7 +147,7 @@ namespace HmiApplication.DataService.Controllers
                 alarms = _webAlarmDataProvider.GetAlarms(filters, 0);
 
                 Dictionary<string, AlarmByFilterRequest> aliasFilter = new Dictionary<string, AlarmByFilterRequest>();
-                string p = string.Empty;
+                string countKey = string.Empty;
                 // Each entry is a display tag string. Only entries containing "~ALM" are handled;
                 // any other entry adds nothing to the result.
                 foreach (var s in request.AlarmFilters)
@@ -157,10 +157,10 @@ namespace HmiApplication.DataService.Controllers
 
                         // The tag is split on '.' into segments. Within segment 0, the
                         // ':'-separated part 0 is the alias and part 2 is the count key. For
-                        // "Plant_A:x:TotalAlarms.y.Type=Trip", the alias is "Plant_A", p is
+                        // "Plant_A:x:TotalAlarms.y.Type=Trip", the alias is "Plant_A", countKey is
                         // "TotalAlarms" and the query is "Type=Trip".
                         var splits = s.Split('.');
-                        p = splits[0].Split(':')[2];
+                        countKey = splits[0].Split(':')[2];
                         if (!aliasFilter.Keys.Contains(splits[0]))
                         {
                             // The alias is the dictionary key, so all key=value pairs from this
@@ -281,10 +281,10 @@ namespace HmiApplication.DataService.Controllers
                                 IsActive = x.Any(y => y.IsActive),
                                 IsUnacknowledged = x.Any(y => y.IsUnacknowledged)
                             }).ToArray();
-                            // Only the count whose key equals p is written. Each tag therefore
+                            // Only the count whose key equals countKey is written. Each tag therefore
                             // produces at most one name=value pair per alias.
                             var activeCount = new AlarmStatusEntryDisplay() { Key = "ActiveAlarmsCount", Count = alarmSource.Count(ad => ad.IsActive) };
-                            if (activeCount.Key == p)
+                            if (activeCount.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
@@ -301,7 +301,7 @@ namespace HmiApplication.DataService.Controllers
                             // The keys ending in "1" produce the same value as their base key.
                             // They exist as separate tag names.
                             var activeCount1 = new AlarmStatusEntryDisplay() { Key = "ActiveAlarmsCount1", Count = alarmSource.Count(ad => ad.IsActive) };
-                            if (activeCount1.Key == p)
+                            if (activeCount1.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
@@ -313,7 +313,7 @@ namespace HmiApplication.DataService.Controllers
                                 }
                             }
                             var uActiveCount = new AlarmStatusEntryDisplay() { Key = "ActiveOrUnacknowledgedAlarmsCount", Count = alarmSource.Count(ad => ad.IsActive || ad.IsUnacknowledged) };
-                            if (uActiveCount.Key == p)
+                            if (uActiveCount.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
@@ -325,7 +325,7 @@ namespace HmiApplication.DataService.Controllers
                                 }
                             }
                             var auActiveCount = new AlarmStatusEntryDisplay() { Key = "ActiveAndUnacknowledgedAlarmsCount", Count = alarmSource.Count(ad => ad.IsActive && ad.IsUnacknowledged) };
-                            if (auActiveCount.Key == p)
+                            if (auActiveCount.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
@@ -337,7 +337,7 @@ namespace HmiApplication.DataService.Controllers
                                 }
                             }
                             var auActiveCount1 = new AlarmStatusEntryDisplay() { Key = "ActiveAndUnacknowledgedAlarmsCount1", Count = alarmSource.Count(ad => ad.IsActive && ad.IsUnacknowledged) };
-                            if (auActiveCount1.Key == p)
+                            if (auActiveCount1.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
@@ -348,20 +348,20 @@ namespace HmiApplication.DataService.Controllers
                                     result = result + "~ALM:ActiveAndUnacknowledgedAlarmsCount1=" + auActiveCount1.Count.ToString() + "&";
                                 }
                             }
-                            var uaActiveCount = new AlarmStatusEntryDisplay() { Key = "ActiveOrUnacknowledgedAlarmsCount1", Count = alarmSource.Count(ad => ad.IsActive || ad.IsUnacknowledged) };
-                            if (uaActiveCount.Key == p)
+                            var uActiveCount1 = new AlarmStatusEntryDisplay() { Key = "ActiveOrUnacknowledgedAlarmsCount1", Count = alarmSource.Count(ad => ad.IsActive || ad.IsUnacknowledged) };
+                            if (uActiveCount1.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
-                                    result = result + keyval.Key + "_~ALM:ActiveOrUnacknowledgedAlarmsCount1=" + uaActiveCount.Count.ToString() + "&";
+                                    result = result + keyval.Key + "_~ALM:ActiveOrUnacknowledgedAlarmsCount1=" + uActiveCount1.Count.ToString() + "&";
                                 }
                                 else
                                 {
-                                    result = result + "~ALM:ActiveOrUnacknowledgedAlarmsCount1=" + uaActiveCount.Count.ToString() + "&";
+                                    result = result + "~ALM:ActiveOrUnacknowledgedAlarmsCount1=" + uActiveCount1.Count.ToString() + "&";
                                 }
                             }
                             var uackAlarmsCount = new AlarmStatusEntryDisplay() { Key = "UnAckedAlarmsCount", Count = alarmSource.Count(ad => ad.IsUnacknowledged) };
-                            if (uackAlarmsCount.Key == p)
+                            if (uackAlarmsCount.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
@@ -373,7 +373,7 @@ namespace HmiApplication.DataService.Controllers
                                 }
                             }
                             var uackAlarmsCount1 = new AlarmStatusEntryDisplay() { Key = "UnAckedAlarmsCount1", Count = alarmSource.Count(ad => ad.IsUnacknowledged) };
-                            if (uackAlarmsCount1.Key == p)
+                            if (uackAlarmsCount1.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
@@ -384,28 +384,28 @@ namespace HmiApplication.DataService.Controllers
                                     result = result + "~ALM:UnAckedAlarmsCount1=" + uackAlarmsCount1.Count.ToString() + "&";
                                 }
                             }
-                            var toatlAlarms = new AlarmStatusEntryDisplay() { Key = "TotalAlarms", Count = alarmSource.Count() };
-                            if (toatlAlarms.Key == p)
+                            var totalAlarms = new AlarmStatusEntryDisplay() { Key = "TotalAlarms", Count = alarmSource.Count() };
+                            if (totalAlarms.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
-                                    result = result + keyval.Key + "_~ALM:TotalAlarms=" + toatlAlarms.Count.ToString() + "&";
+                                    result = result + keyval.Key + "_~ALM:TotalAlarms=" + totalAlarms.Count.ToString() + "&";
                                 }
                                 else
                                 {
-                                    result = result + "~ALM:TotalAlarms=" + toatlAlarms.Count.ToString() + "&";
+                                    result = result + "~ALM:TotalAlarms=" + totalAlarms.Count.ToString() + "&";
                                 }
                             }
-                            var toatlAlarms1 = new AlarmStatusEntryDisplay() { Key = "TotalAlarms1", Count = alarmSource.Count() };
-                            if (toatlAlarms1.Key == p)
+                            var totalAlarms1 = new AlarmStatusEntryDisplay() { Key = "TotalAlarms1", Count = alarmSource.Count() };
+                            if (totalAlarms1.Key == countKey)
                             {
                                 if (!string.IsNullOrWhiteSpace(keyval.Key))
                                 {
-                                    result = result + keyval.Key + "_~ALM:TotalAlarms1=" + toatlAlarms1.Count.ToString() + "&";
+                                    result = result + keyval.Key + "_~ALM:TotalAlarms1=" + totalAlarms1.Count.ToString() + "&";
                                 }
                                 else
                                 {
-                                    result = result + "~ALM:TotalAlarms1=" + toatlAlarms1.Count.ToString() + "&";
+                                    result = result + "~ALM:TotalAlarms1=" + totalAlarms1.Count.ToString() + "&";
                                 }
                             }
                         }

@@ -103,19 +103,19 @@ namespace HmiApplication.DataService.Controllers
                     client.CachePolicy = new RequestCachePolicy(RequestCacheLevel.NoCacheNoStore);
                     client.Credentials = new NetworkCredential(userName, password);
                     var response = client.UploadString(url + HttpUtility.UrlEncode(returnUrl), "POST", "");
-                    if (!Guid.TryParseExact(response, "D", out var uglyToken))
+                    if (!Guid.TryParseExact(response, "D", out var token))
                     {
                         _webLogger.LogWarning("Authentication", "The response from EBO was not a GUID. Check that EBO is running properly at " + url + ".");
                         return null;
                     }
 
-                    if (uglyToken.Equals(Guid.Empty))
+                    if (token.Equals(Guid.Empty))
                     {
                         _webLogger.LogWarning("Authentication", "The given credentials for user '" + userName + "' do not correspond to a EBO user.");
                         return null;
                     }
 
-                    return $"{httpRoot}{useSingleTokenUrl}{uglyToken:D}";
+                    return $"{httpRoot}{useSingleTokenUrl}{token:D}";
                 }
             }
             catch (WebException e)

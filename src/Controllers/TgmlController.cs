@@ -300,16 +300,16 @@ namespace HmiApplication.DataService.Controllers
                     if ((nodes[i] as XmlElement).HasAttribute("Name") == true)
                     {
                         bindName = nodes[i].Attributes["Name"].Value;
-                        var to = nodes[i].ParentNode;
-                        if (to != null)
+                        var parent = nodes[i].ParentNode;
+                        if (parent != null)
                         {
-                            while (to.LocalName != "Tgml")
+                            while (parent.LocalName != "Tgml")
                             {
-                                if (to.LocalName == "Component")
+                                if (parent.LocalName == "Component")
                                 {
-                                    if ((to as XmlElement).HasAttribute("Name") == true)
+                                    if ((parent as XmlElement).HasAttribute("Name") == true)
                                     {
-                                        compName = to.Attributes["Name"].Value;
+                                        compName = parent.Attributes["Name"].Value;
                                         break;
                                     }
 
@@ -317,7 +317,7 @@ namespace HmiApplication.DataService.Controllers
                                     break;
                                 }
 
-                                to = to.ParentNode;
+                                parent = parent.ParentNode;
                             }
                         }
                         else
@@ -418,46 +418,46 @@ namespace HmiApplication.DataService.Controllers
                 requestStream.Seek(0, SeekOrigin.Begin);
                 string content = new StreamReader(requestStream).ReadToEnd();
                 string compName = null;
-                String filterName = null;
+                String bindName = null;
                 string keystr = null;
                 string ValueStr = null;
-                string AlmFilterValStr = null;
+                string instanceId = null;
                 string groupByVal = null;
                 var doc = new XmlDocument();
                 doc.LoadXml(content);
                 XmlNodeList nodes = doc.GetElementsByTagName("Bind");
-                Hashtable bindHashtable = new Hashtable();
+                Hashtable alarmFilterHashtable = new Hashtable();
                 for (int i = 0; i <= nodes.Count - 1; i++)
                 {
                     XmlElement e = nodes[i] as XmlElement;
                     if (e.HasAttribute("Name") == true)
                     {
-                        filterName = nodes[i].Attributes["Name"].Value;
+                        bindName = nodes[i].Attributes["Name"].Value;
                         groupByVal = string.Empty;
-                        var to = nodes[i].ParentNode;
-                        if (to != null)
+                        var parent = nodes[i].ParentNode;
+                        if (parent != null)
                         {
-                            while (to.LocalName != "Tgml")
+                            while (parent.LocalName != "Tgml")
                             {
-                                if (to.LocalName == "Component")
+                                if (parent.LocalName == "Component")
                                 {
-                                    e = to as XmlElement;
+                                    e = parent as XmlElement;
                                     if (e.HasAttribute("GroupBy") == false)
                                     {
-                                        to = to.ParentNode;
+                                        parent = parent.ParentNode;
                                         continue;
                                     }
-                                    groupByVal = to.Attributes["GroupBy"].Value;
-                                    compName = to.Attributes["Name"]?.Value;
+                                    groupByVal = parent.Attributes["GroupBy"].Value;
+                                    compName = parent.Attributes["Name"]?.Value;
                                     if (e.HasAttribute("InstanceId") == true)
                                     {
-                                        AlmFilterValStr = to.Attributes["InstanceId"].Value;
+                                        instanceId = parent.Attributes["InstanceId"].Value;
                                         break;
                                     }
-                                    AlmFilterValStr = " "; //if AlmFilter comp does not have Instance attribute
+                                    instanceId = " "; //if AlmFilter comp does not have Instance attribute
                                     break;
                                 }
-                                to = to.ParentNode;
+                                parent = parent.ParentNode;
                             }
                         }
                         else
@@ -467,40 +467,40 @@ namespace HmiApplication.DataService.Controllers
                         if (!string.IsNullOrEmpty(compName))
                         {
                             compName = compName.Replace('.', '_');
-                            compName = compName + ":" + filterName;
-                            keystr = compName + "." + AlmFilterValStr + "." + groupByVal;
+                            compName = compName + ":" + bindName;
+                            keystr = compName + "." + instanceId + "." + groupByVal;
                             ValueStr = keystr;
                         }
                         else
                         {
-                            keystr = compName + ":" + filterName + "." + AlmFilterValStr + "." + groupByVal;
+                            keystr = compName + ":" + bindName + "." + instanceId + "." + groupByVal;
                             ValueStr = keystr;
                         }
 
                         if (!string.IsNullOrEmpty(ValueStr) && !string.IsNullOrEmpty(keystr))
                         {
-                            if (bindHashtable.ContainsKey(ValueStr) == true &&
-                            bindHashtable.ContainsValue(keystr) == true)
+                            if (alarmFilterHashtable.ContainsKey(ValueStr) == true &&
+                            alarmFilterHashtable.ContainsValue(keystr) == true)
                             {
                                 keystr = string.Empty;
                                 ValueStr = string.Empty;
                                 compName = string.Empty;
-                                AlmFilterValStr = string.Empty;
-                                filterName = string.Empty;
+                                instanceId = string.Empty;
+                                bindName = string.Empty;
                             }
                             else
                             {
-                                bindHashtable.Add(ValueStr, keystr);
+                                alarmFilterHashtable.Add(ValueStr, keystr);
                                 keystr = string.Empty;
                                 ValueStr = string.Empty;
                                 compName = string.Empty;
-                                AlmFilterValStr = string.Empty;
-                                filterName = string.Empty;
+                                instanceId = string.Empty;
+                                bindName = string.Empty;
                             }
                         }
                     }
                 }
-                return GetResult(bindHashtable);
+                return GetResult(alarmFilterHashtable);
             });
         }
 
@@ -516,7 +516,7 @@ namespace HmiApplication.DataService.Controllers
                 var requestStream = Request.InputStream;
                 requestStream.Seek(0, SeekOrigin.Begin);
                 string content = new StreamReader(requestStream).ReadToEnd();
-                string bindName = null;
+                string instanceId = null;
                 var doc = new XmlDocument();
                 doc.LoadXml(content);
                 XmlNodeList nodes = doc.GetElementsByTagName("Component");
@@ -524,15 +524,15 @@ namespace HmiApplication.DataService.Controllers
                 {
                     if ((nodes[i] as XmlElement).HasAttribute("InstanceId") == true)
                     {
-                        bindName = nodes[i].Attributes["InstanceId"].Value;
+                        instanceId = nodes[i].Attributes["InstanceId"].Value;
                         break;
                     }
 
-                    bindName = " ";
+                    instanceId = " ";
                     break;
                 }
 
-                return GetResult(bindName);
+                return GetResult(instanceId);
             });
         }
 

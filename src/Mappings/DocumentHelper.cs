@@ -616,16 +616,16 @@ namespace HmiApplication.DataService.Mappings
             Dictionary<string, string> childbindsTable = new Dictionary<string, string>();
             xmlDoc.LoadXml(tgmlContent);
             // Only components whose name starts with "%" are collected.
-            XmlNodeList List = xmlDoc.GetElementsByTagName("Component");
+            XmlNodeList componentList = xmlDoc.GetElementsByTagName("Component");
 
             // TGML result having child components (component and bind)
-            for (var i = 0; i < List.Count; i++)
+            for (var i = 0; i < componentList.Count; i++)
             {
-                if ((List[i] as XmlElement).HasAttribute("Name"))
+                if ((componentList[i] as XmlElement).HasAttribute("Name"))
                 {
-                    if (List[i].Attributes["Name"].Value.StartsWith("%"))
+                    if (componentList[i].Attributes["Name"].Value.StartsWith("%"))
                     {
-                        valueline = List[i].Attributes["Name"].Value;
+                        valueline = componentList[i].Attributes["Name"].Value;
                         // Key and value are the same name, so both checks reduce to a key check.
                         keyline = valueline;
                         valueline = keyline;
@@ -692,12 +692,12 @@ namespace HmiApplication.DataService.Mappings
 
             // Every named Bind is added, whatever its prefix, so bind names can collide with
             // component keys already present.
-            XmlNodeList trendList = xmlDoc.GetElementsByTagName("Bind");
-            for (var i = 0; i <= trendList.Count - 1; i++)
+            XmlNodeList bindList = xmlDoc.GetElementsByTagName("Bind");
+            for (var i = 0; i <= bindList.Count - 1; i++)
             {
-                if ((trendList[i] as XmlElement).HasAttribute("Name"))
+                if ((bindList[i] as XmlElement).HasAttribute("Name"))
                 {
-                    valueline = trendList[i].Attributes["Name"].Value;
+                    valueline = bindList[i].Attributes["Name"].Value;
                     keyline = valueline;
 
                     // Checking for duplicate Bind Name and Re assigning with incrementing numbers based on counts if duplicates.
