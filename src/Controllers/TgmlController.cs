@@ -207,10 +207,10 @@ namespace HmiApplication.DataService.Controllers
                     {
                         if (Filedirectory.Split('\\').Length == 1)
                         {
-                            relativePath.Append(Filedirectory.Split('\\')[i].ToString());
+                            relativePath.Append(Filedirectory.Split('\\')[i]);
                         }
                         else
-                            relativePath.Append(Filedirectory.Split('\\')[i].ToString());
+                            relativePath.Append(Filedirectory.Split('\\')[i]);
                         relativePath.Append('\\');
                         if (!relativePathList.ContainsKey(relativePath.ToString()))
                         {
@@ -266,7 +266,7 @@ namespace HmiApplication.DataService.Controllers
                 if (!char.IsLetterOrDigit(c))
                 {
                     int num = Convert.ToInt32(c);
-                    hex = string.Format("{0:X}", num).ToString();
+                    hex = string.Format("{0:X}", num);
                 }
                 else
                     hex = c.ToString();
@@ -562,7 +562,6 @@ namespace HmiApplication.DataService.Controllers
                     {
                         valuetext = nodes[i].Attributes["Name"].Value;
                         keyText = valuetext;
-                        valuetext = keyText;
 
                         if (bindHashtable.ContainsKey(keyText) == true && bindHashtable.ContainsValue(valuetext) == true)
                         {

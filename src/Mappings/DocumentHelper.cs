@@ -628,7 +628,6 @@ namespace HmiApplication.DataService.Mappings
                         valueline = componentList[i].Attributes["Name"].Value;
                         // Key and value are the same name, so both checks reduce to a key check.
                         keyline = valueline;
-                        valueline = keyline;
 
                         // Checking for duplicate Component Name and Re assigning with incrementing numbers based on counts if duplicates.
                         if (childbindsTable.ContainsKey(keyline) && childbindsTable.ContainsValue(valueline))
